@@ -6,6 +6,8 @@ using StressLevelZero;
 using UnityEngine;
 using ModThatIsNotMod;
 
+[assembly: MelonInfo(typeof(CameraV1.CameraV1), CameraV1.BuildInfo.Name, CameraV1.BuildInfo.Version, CameraV1.BuildInfo.Author, CameraV1.BuildInfo.DownloadLink)]
+
 namespace CameraV1
 {
     /// <summary>
