@@ -24,6 +24,7 @@ public class Host
     public FlyingGun[] guns;
     public PostProcessLayer layer;
     public PostProcessVolume volume;
+    static readonly string[] headParts = { "brett_face", "brett_hairCap", "brett_hairCards" };
 
     public static void Main()
     {
@@ -60,7 +61,7 @@ public class Host
         GameObject.scene.Clear();
         var rig = new GameObject("[RigManager (Default Brett)]").transform;
         geoGrp = Child(Child(Child(rig, "[SkeletonRig (GameWorld Brett)]"), "Brett@neutral"), "geoGrp");
-        foreach (var part in new[] { "brett_face", "brett_hairCap", "brett_hairCards" }) Child(geoGrp, part);
+        foreach (var part in headParts) Child(geoGrp, part);
         head = Child(rig, "Head");
         head.position = new Vector3(0, 1.7f, 0);
         head.rotation = new Quaternion(0, 0.383f, 0, 0.924f);
@@ -85,15 +86,16 @@ public class Host
     // Takes the command's input and runs one frame; false once the command is quit.
     public bool Command(string line)
     {
-        var words = line.Trim().Split(' ');
-        bool numbered = words.Length > 1 && int.TryParse(words[1], out _);
-        if (line.Trim() == "quit") return false;
-        if (line.Trim() == "right") Input.keysDown.Add(KeyCode.Mouse1);
-        else if (words[0] == "click" && words.Length == 2 && numbered) GUILayout.queued[int.Parse(words[1])] = 0;
-        else if (words[0] == "set" && words.Length == 3 && numbered && float.TryParse(words[2], out float value)) GUILayout.queued[int.Parse(words[1])] = value;
-        else if (words[0] == "menu") Select(line.Trim().Substring(4).Trim());
-        else if (line.Trim() == "load") LoadScene();
-        else if (line.Trim() != "") Console.WriteLine("Unknown command: " + line);
+        var text = line.Trim();
+        var words = text.Split(' ');
+        bool numbered = int.TryParse(words.Length > 1 ? words[1] : "", out int number);
+        if (text == "quit") return false;
+        if (text == "right") Input.keysDown.Add(KeyCode.Mouse1);
+        else if (words[0] == "click" && words.Length == 2 && numbered) GUILayout.queued[number] = 0;
+        else if (words[0] == "set" && words.Length == 3 && numbered && float.TryParse(words[2], out float value)) GUILayout.queued[number] = value;
+        else if (words[0] == "menu") Select(text.Substring(4).Trim());
+        else if (text == "load") LoadScene();
+        else if (text != "") Console.WriteLine("Unknown command: " + line);
         Frame();
         return true;
     }
@@ -112,7 +114,7 @@ public class Host
     public string State() =>
         $"mode {screen.m_Options.cameraMode}; fov {string.Join(",", UnityEngine.Object.FindObjectsOfType<Camera>().Select(c => c.fieldOfView))}; " +
         $"guns {string.Join(",", guns.Select(g => g.maxSpeed))}; post {layer.enabled},{volume.enabled}; " +
-        $"head {string.Join(",", new[] { "brett_face", "brett_hairCap", "brett_hairCards" }.Select(p => geoGrp.Find(p).gameObject.activeInHierarchy))}; " +
+        $"head {string.Join(",", headParts.Select(p => geoGrp.Find(p).gameObject.activeInHierarchy))}; " +
         $"third person {thirdPerson.enabled} {thirdPerson.rightDistance},{thirdPerson.upDistance},{thirdPerson.camDistance},{thirdPerson.moveSpeed},{thirdPerson.rotateLookSpeed}; " +
         $"screen camera {screen.cam.transform.position} {screen.cam.transform.rotation}";
 
