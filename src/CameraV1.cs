@@ -55,10 +55,10 @@ namespace CameraV1
             FindCamAndScreen();
 
 
-            Transform GeoGrp = GameObject.Find("[RigManager (Default Brett)]").transform.Find("[SkeletonRig (GameWorld Brett)]/Brett@neutral/geoGrp");
-            GeoGrp.Find("brett_face").gameObject.SetActive(false);
-            GeoGrp.Find("brett_hairCap").gameObject.SetActive(false);
-            GeoGrp.Find("brett_hairCards").gameObject.SetActive(false);
+            Transform GeoGrp = GameObject.Find("[RigManager (Default Brett)]")?.transform.Find("[SkeletonRig (GameWorld Brett)]/Brett@neutral/geoGrp");
+            GeoGrp?.Find("brett_face").gameObject.SetActive(false);
+            GeoGrp?.Find("brett_hairCap").gameObject.SetActive(false);
+            GeoGrp?.Find("brett_hairCards").gameObject.SetActive(false);
 
             // Reset so the Head toggle matches the head parts just hidden.
             ShowHead = false;
@@ -70,8 +70,8 @@ namespace CameraV1
 
         public override void OnUpdate()
         {
-            // The menu cannot open until one search for the camera and screen has run.
-            if (Input.GetKeyDown(KeyCode.Mouse1) && FoundCamAndScreen) 
+            // The menu cannot open until a search for the camera and screen has found the screen.
+            if (Input.GetKeyDown(KeyCode.Mouse1) && FoundCamAndScreen && screenOptions != null) 
             {
                 UIEnabled = !UIEnabled;
                 MouseClickPosition =Input.mousePosition;
@@ -130,10 +130,10 @@ namespace CameraV1
                     {
                         post.enabled = PostToggleValue;
                     }
-                    Transform GeoGrp = GameObject.Find("[RigManager (Default Brett)]").transform.Find("[SkeletonRig (GameWorld Brett)]/Brett@neutral/geoGrp");
-                    GeoGrp.Find("brett_face").gameObject.SetActive(ShowHead);
-                    GeoGrp.Find("brett_hairCap").gameObject.SetActive(ShowHead);
-                    GeoGrp.Find("brett_hairCards").gameObject.SetActive(ShowHead);
+                    Transform GeoGrp = GameObject.Find("[RigManager (Default Brett)]")?.transform.Find("[SkeletonRig (GameWorld Brett)]/Brett@neutral/geoGrp");
+                    GeoGrp?.Find("brett_face").gameObject.SetActive(ShowHead);
+                    GeoGrp?.Find("brett_hairCap").gameObject.SetActive(ShowHead);
+                    GeoGrp?.Find("brett_hairCards").gameObject.SetActive(ShowHead);
 
                 }
                 // Unlike the settings above, these controls write to the controller directly each

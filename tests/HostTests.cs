@@ -119,7 +119,7 @@ public class BranchTests : HostTest
     }
 
     [Fact]
-    public void MissingScreenAndDataManagerAreErrorsAndSetCameraPositionMovesNothing()
+    public void MissingScreenAndDataManagerAreErrorsAndSetCameraPositionAndTheOverlayDoNothing()
     {
         host.screen.gameObject.SetActive(false);
         host.dataManager.gameObject.SetActive(false);
@@ -127,6 +127,7 @@ public class BranchTests : HostTest
         Assert.Contains("[ERROR] Screen Not Found\n[ERROR] DataManager Not Found\n", output);
         Assert.DoesNotContain("Got everything", output);
         Assert.Equal(new Vector3(3, 2, -4), host.screen.cam.transform.position);
+        Assert.DoesNotContain("box Modes:", Run("right"));
     }
 
     [Fact]
