@@ -94,7 +94,7 @@ namespace CameraV1
                 GUILayout.BeginArea(new Rect(Screen.width / 2 - 250, Screen.height / 2 - 400, 500f, 800f));
                 GUILayout.Box("Modes:", Null);
                 // The button label shows the current mode's enum name.
-                if (GUILayout.Button("Change Mode (" + Enum.GetName(typeof(StressLevelZero.RigScreenOptions.Options.CameraMode),screenOptions.m_Options.cameraMode) + ")", Null))
+                if (GUILayout.Button("Change Mode (" + Enum.GetName(typeof(RigScreenOptions.Options.CameraMode),screenOptions.m_Options.cameraMode) + ")", Null))
                 {
                     screenOptions.ToggleCameraMode();
                 }
